@@ -1,0 +1,84 @@
+namespace JohtoMap
+{
+    partial class Form1
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.menuStrip = new System.Windows.Forms.MenuStrip();
+            this.fichierMenuItem = new System.Windows.Forms.ToolStripMenuItem("Fichier");
+            this.ouvrirMenuItem = new System.Windows.Forms.ToolStripMenuItem("Ouvrir…");
+            this.enregistrerMenuItem = new System.Windows.Forms.ToolStripMenuItem("Enregistrer");
+            this.treeView = new System.Windows.Forms.TreeView();
+            this.sidePanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.spriteSetsCheckBox = new System.Windows.Forms.CheckBox();
+            this.mapPanel = new System.Windows.Forms.Panel();
+            this.mapPictureBox = new System.Windows.Forms.PictureBox();
+            // 
+            // menuStrip
+            // 
+            this.fichierMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.ouvrirMenuItem, this.enregistrerMenuItem });
+            this.ouvrirMenuItem.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O;
+            this.ouvrirMenuItem.Click += new System.EventHandler(this.ouvrirMenuItem_Click);
+            this.enregistrerMenuItem.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S;
+            this.enregistrerMenuItem.Click += new System.EventHandler(this.enregistrerMenuItem_Click);
+            this.menuStrip.Items.Add(this.fichierMenuItem);
+            // 
+            // treeView
+            // 
+            this.treeView.Dock = System.Windows.Forms.DockStyle.Left;
+            this.treeView.Width = 180;
+            this.treeView.HideSelection = false;
+            this.treeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.treeView_AfterSelect);
+            // 
+            // sidePanel
+            // 
+            this.sidePanel.Dock = System.Windows.Forms.DockStyle.Right;
+            this.sidePanel.Width = 240;
+            this.sidePanel.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
+            this.sidePanel.WrapContents = false;
+            this.sidePanel.AutoScroll = true;
+            this.spriteSetsCheckBox.Text = "Sprite sets";
+            this.spriteSetsCheckBox.Checked = true;
+            this.spriteSetsCheckBox.CheckedChanged += new System.EventHandler(this.spriteSetsCheckBox_CheckedChanged);
+            this.sidePanel.Controls.Add(this.spriteSetsCheckBox);
+            // 
+            // mapPanel
+            // 
+            this.mapPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.mapPanel.AutoScroll = true;
+            this.mapPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.mapPanel.Controls.Add(this.mapPictureBox);
+            // 
+            // Form1
+            // 
+            this.ClientSize = new System.Drawing.Size(960, 640);
+            this.Controls.Add(this.mapPanel);
+            this.Controls.Add(this.sidePanel);
+            this.Controls.Add(this.treeView);
+            this.Controls.Add(this.menuStrip);
+            this.MainMenuStrip = this.menuStrip;
+            this.Text = "JohtoMap";
+        }
+
+        internal System.Windows.Forms.MenuStrip menuStrip;
+        internal System.Windows.Forms.ToolStripMenuItem fichierMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem ouvrirMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem enregistrerMenuItem;
+        internal System.Windows.Forms.TreeView treeView;
+        internal System.Windows.Forms.FlowLayoutPanel sidePanel;
+        internal System.Windows.Forms.CheckBox spriteSetsCheckBox;
+        internal System.Windows.Forms.Panel mapPanel;
+        internal System.Windows.Forms.PictureBox mapPictureBox;
+    }
+}
