@@ -72,7 +72,6 @@ namespace JohtoMap
             set
             {
                 base.Text = value;
-                // Every Text assignment inside FormatText re-enters it through this setter.
                 FormatText();
             }
         }
@@ -110,7 +109,7 @@ namespace JohtoMap
             // Pads with leading zeros, so "A" becomes "000A" for Short. Longer text keeps its
             // rightmost digits, so "12345" becomes "2345".
             while (requirement > Text.Length)
-                Text = "0" + Text;
+                base.Text = "0" + Text;
 
             string newText = "";
             int i2 = 1;
@@ -121,10 +120,9 @@ namespace JohtoMap
                     newText = Text[Text.Length - i2] + newText;
                     i2++;
                 }
-                Text = newText;
+                base.Text = newText;
             }
 
-            int chunk = 0;
             for (int i = 0; i < requirement; i++)
             {
                 if (i >= Text.Length)
@@ -132,15 +130,14 @@ namespace JohtoMap
 
                 int val = GetValue(Text[i]);
                 // An invalid character, lowercase a-f included, removes it and everything after
-                // it.
+                // it, and what is left is formatted again.
                 if (val == -1)
-                    Text = Text.Remove(i);
-                else
                 {
-                    // The leftmost digit is the lowest nibble, so "0012" yields 0x2100.
-                    value += val << chunk;
-                    chunk += 4;
+                    Text = Text.Remove(i);
+                    return;
                 }
+                // The leftmost digit is the highest nibble, so "0012" yields 0x12.
+                value = (value << 4) + val;
             }
         }
         /// <summary>

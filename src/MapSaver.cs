@@ -67,10 +67,10 @@ namespace JohtoMap
 			return;
 
 		// The fixed part is 12 bytes: the 11 header bytes saveMapHeader writes plus the
-		// connection-type byte.
-		int loc = findFreeSpace(ncount + 12, m.secondHeaderBank);
+		// connection-type byte, then a 12-byte block for each connection.
+		int loc = findFreeSpace(12 + 12 * ncount, m.secondHeaderBank);
 		if (loc == -1)
-			loc = findFreeSpace(ncount + 12);
+			loc = findFreeSpace(12 + 12 * ncount);
 
 		if (loc == -1)
 		{
@@ -245,8 +245,9 @@ namespace JohtoMap
             int oldLength = m.people.Length * 0xD + m.signs.Length * 0x5 + m.triggers.Length * 0x8 + m.warps.Length * 0x5;
             int newLength = newPeople * 0xD + 0x5 * newSigns + 0x8 * newTriggers + 0x5 * newWarps;
             // The search stays in etBank because the second header stores a single bank byte,
-            // etBank, ahead of both the script and event pointers.
-            int loc = findFreeSpace(newLength + 0x4, m.etBank);
+            // etBank, ahead of both the script and event pointers. saveEvents writes two filler
+            // bytes and four counts before the entries.
+            int loc = findFreeSpace(newLength + 0x6, m.etBank);
 
             if (newLength > oldLength)
             {
