@@ -44,20 +44,39 @@ namespace JohtoMap
             // sidePanel
             // 
             this.sidePanel.Dock = System.Windows.Forms.DockStyle.Right;
-            this.sidePanel.Width = 240;
-            this.sidePanel.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
-            this.sidePanel.WrapContents = false;
+            this.sidePanel.Width = 260;
             this.sidePanel.AutoScroll = true;
             this.spriteSetsCheckBox.Text = "Sprite sets";
             this.spriteSetsCheckBox.Checked = true;
             this.spriteSetsCheckBox.CheckedChanged += new System.EventHandler(this.spriteSetsCheckBox_CheckedChanged);
             this.sidePanel.Controls.Add(this.spriteSetsCheckBox);
+            this.sidePanel.SetFlowBreak(this.spriteSetsCheckBox, true);
+            this.tilesetBox = addHexBox("Tileset", this.headerBox_LostFocus);
+            this.typeBox = addHexBox("Type", this.headerBox_LostFocus);
+            this.areaBox = addHexBox("Zone", this.headerBox_LostFocus);
+            this.musicBox = addHexBox("Musique", this.headerBox_LostFocus);
+            this.borderBox = addHexBox("Bordure", this.headerBox_LostFocus);
+            this.blockBox = addHexBox("Bloc", null);
+            this.widthBox = addNumberBox("Largeur", 1, 255, this.sizeBox_ValueChanged);
+            this.heightBox = addNumberBox("Hauteur", 1, 255, this.sizeBox_ValueChanged);
+            this.connectionBox = addHexBox("Connexions", this.connectionBox_LostFocus);
+            this.peopleBox = addNumberBox("Personnages", 0, 255, this.eventCountBox_ValueChanged);
+            this.warpsBox = addNumberBox("Warps", 0, 255, this.eventCountBox_ValueChanged);
+            this.signsBox = addNumberBox("Panneaux", 0, 255, this.eventCountBox_ValueChanged);
+            this.triggersBox = addNumberBox("Déclencheurs", 0, 255, this.eventCountBox_ValueChanged);
+            this.personBox = addNumberBox("Personnage n°", 0, 0, this.personBox_ValueChanged);
+            this.spriteBox = addHexBox("Sprite", this.personDataBox_LostFocus);
+            this.xBox = addHexBox("X", this.personDataBox_LostFocus);
+            this.yBox = addHexBox("Y", this.personDataBox_LostFocus);
+            this.movementBox = addHexBox("Mouvement", this.personDataBox_LostFocus);
+            this.paletteBox = addHexBox("Palette", this.personDataBox_LostFocus);
             // 
             // mapPanel
             // 
             this.mapPanel.Dock = System.Windows.Forms.DockStyle.Fill;
             this.mapPanel.AutoScroll = true;
             this.mapPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.mapPictureBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.mapPictureBox_MouseClick);
             this.mapPanel.Controls.Add(this.mapPictureBox);
             // 
             // Form1
@@ -80,5 +99,8 @@ namespace JohtoMap
         internal System.Windows.Forms.CheckBox spriteSetsCheckBox;
         internal System.Windows.Forms.Panel mapPanel;
         internal System.Windows.Forms.PictureBox mapPictureBox;
+        internal HexTextBox tilesetBox, typeBox, areaBox, musicBox, borderBox, blockBox, connectionBox;
+        internal HexTextBox spriteBox, xBox, yBox, movementBox, paletteBox;
+        internal System.Windows.Forms.NumericUpDown widthBox, heightBox, peopleBox, warpsBox, signsBox, triggersBox, personBox;
     }
 }

@@ -20,6 +20,10 @@ namespace JohtoMap
         internal TilesetLoader tilesetLoader;
         internal Map map;
         internal int group;
+        /// <summary>
+        /// Set while the boxes are filled from a map, so that filling them edits nothing.
+        /// </summary>
+        private bool loading;
 
         public Form1()
         {
@@ -86,10 +90,141 @@ namespace JohtoMap
             map = node.AssignedMap;
             group = node.Parent.Index;
             tilesetLoader = new TilesetLoader(gb, map.tileset);
+            fillBoxes();
             drawMap();
         }
         private void spriteSetsCheckBox_CheckedChanged(object sender, EventArgs e)
         {
+            drawMap();
+        }
+
+        /// <summary>
+        /// Adds a labelled box to the side panel.
+        /// </summary>
+        private void addBox(string label, Control box)
+        {
+            sidePanel.Controls.Add(new Label { Text = label, Width = 110, TextAlign = ContentAlignment.MiddleLeft });
+            box.Width = 100;
+            sidePanel.Controls.Add(box);
+        }
+        private HexTextBox addHexBox(string label, EventHandler left)
+        {
+            HexTextBox box = new HexTextBox();
+            box.BitLength = HexTextBox.BitLengths.Byte;
+            if (left != null)
+                box.LostFocus += left;
+            addBox(label, box);
+            return box;
+        }
+        private NumericUpDown addNumberBox(string label, int minimum, int maximum, EventHandler changed)
+        {
+            NumericUpDown box = new NumericUpDown();
+            box.Minimum = minimum;
+            box.Maximum = maximum;
+            box.ValueChanged += changed;
+            addBox(label, box);
+            return box;
+        }
+
+        private void fillBoxes()
+        {
+            loading = true;
+            tilesetBox.Value = map.tileset;
+            typeBox.Value = map.mapType;
+            areaBox.Value = map.area;
+            musicBox.Value = map.music;
+            borderBox.Value = map.border;
+            widthBox.Value = map.width;
+            heightBox.Value = map.height;
+            connectionBox.Value = map.connectionType;
+            peopleBox.Value = map.people.Length;
+            warpsBox.Value = map.warps.Length;
+            signsBox.Value = map.signs.Length;
+            triggersBox.Value = map.triggers.Length;
+            personBox.Value = 0;
+            personBox.Maximum = Math.Max(0, map.people.Length - 1);
+            fillPerson();
+            loading = false;
+        }
+        private void fillPerson()
+        {
+            if (map.people.Length == 0)
+                return;
+            MapLoader.Person p = map.people[(int)personBox.Value];
+            spriteBox.Value = p.picture;
+            xBox.Value = p.x;
+            yBox.Value = p.y;
+            movementBox.Value = p.movement1;
+            paletteBox.Value = p.palettetype;
+        }
+
+        private void headerBox_LostFocus(object sender, EventArgs e)
+        {
+            if (map == null)
+                return;
+            map.tileset = (byte)tilesetBox.Value;
+            map.mapType = (byte)typeBox.Value;
+            map.area = (byte)areaBox.Value;
+            map.music = (byte)musicBox.Value;
+            map.border = (byte)borderBox.Value;
+            mapSaver.saveMapHeader(map);
+            tilesetLoader = new TilesetLoader(gb, map.tileset);
+        }
+        private void mapPictureBox_MouseClick(object sender, MouseEventArgs e)
+        {
+            if (map == null || e.Button != MouseButtons.Left || e.X / 32 >= map.width || e.Y / 32 >= map.height)
+                return;
+            // The map takes no focus, so the box keeps it: setting its text formats what was typed.
+            blockBox.Text = blockBox.Text;
+            map.tileData[e.X / 32, e.Y / 32] = (byte)blockBox.Value;
+            mapSaver.saveTileData(map);
+            drawMap();
+        }
+        private void sizeBox_ValueChanged(object sender, EventArgs e)
+        {
+            if (loading || map == null)
+                return;
+            int oldWidth = map.width, oldHeight = map.height;
+            map.width = (byte)widthBox.Value;
+            map.height = (byte)heightBox.Value;
+            mapSaver.repointLevelData(ref map, oldWidth, oldHeight);
+            mapSaver.saveMapHeader(map);
+            drawMap();
+        }
+        private void connectionBox_LostFocus(object sender, EventArgs e)
+        {
+            if (map == null)
+                return;
+            byte old = map.connectionType;
+            map.connectionType = (byte)connectionBox.Value;
+            mapSaver.repointSecondHeader(ref map, old);
+            mapSaver.saveMapHeader(map);
+        }
+        private void eventCountBox_ValueChanged(object sender, EventArgs e)
+        {
+            if (loading || map == null)
+                return;
+            mapSaver.repointEvents(ref map, (int)peopleBox.Value, (int)warpsBox.Value, (int)signsBox.Value, (int)triggersBox.Value);
+            mapSaver.saveMapHeader(map);
+            fillBoxes();
+            drawMap();
+        }
+        private void personBox_ValueChanged(object sender, EventArgs e)
+        {
+            if (!loading && map != null)
+                fillPerson();
+        }
+        private void personDataBox_LostFocus(object sender, EventArgs e)
+        {
+            if (map == null || map.people.Length == 0)
+                return;
+            MapLoader.Person p = map.people[(int)personBox.Value];
+            p.picture = (byte)spriteBox.Value;
+            p.x = (byte)xBox.Value;
+            p.y = (byte)yBox.Value;
+            p.movement1 = (byte)movementBox.Value;
+            p.palettetype = (byte)paletteBox.Value;
+            mapSaver.saveEvents(map);
             drawMap();
         }
 
