@@ -33,6 +33,13 @@ namespace JohtoMap
             this.enregistrerMenuItem.ShortcutKeys = System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S;
             this.enregistrerMenuItem.Click += new System.EventHandler(this.enregistrerMenuItem_Click);
             this.menuStrip.Items.Add(this.fichierMenuItem);
+            this.scriptMenuItem = new System.Windows.Forms.ToolStripMenuItem("Script");
+            this.editeurMenuItem = new System.Windows.Forms.ToolStripMenuItem("Éditeur de scripts…");
+            this.ouvrirScriptMenuItem = new System.Windows.Forms.ToolStripMenuItem("Ouvrir le script");
+            this.scriptMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] { this.editeurMenuItem, this.ouvrirScriptMenuItem });
+            this.editeurMenuItem.Click += new System.EventHandler(this.editeurMenuItem_Click);
+            this.ouvrirScriptMenuItem.Click += new System.EventHandler(this.ouvrirScriptMenuItem_Click);
+            this.menuStrip.Items.Add(this.scriptMenuItem);
             // 
             // treeView
             // 
@@ -70,6 +77,19 @@ namespace JohtoMap
             this.yBox = addHexBox("Y", this.personDataBox_LostFocus);
             this.movementBox = addHexBox("Mouvement", this.personDataBox_LostFocus);
             this.paletteBox = addHexBox("Palette", this.personDataBox_LostFocus);
+            this.palettePictureBox = new System.Windows.Forms.PictureBox();
+            addBox("Palettes du tileset", this.palettePictureBox);
+            this.palettePictureBox.Height = 200;
+            this.palettePictureBox.Image = new System.Drawing.Bitmap(100, 200);
+            this.palettePictureBox.MouseClick += new System.Windows.Forms.MouseEventHandler(this.palettePictureBox_MouseClick);
+            this.wildListBox = new System.Windows.Forms.ListBox();
+            addBox("Pokémon sauvages", this.wildListBox);
+            this.wildListBox.Size = new System.Drawing.Size(220, 120);
+            this.wildListBox.SelectedIndexChanged += new System.EventHandler(this.wildListBox_SelectedIndexChanged);
+            this.levelBox = addHexBox("Niveau", this.wildBox_LostFocus);
+            this.speciesBox = addHexBox("Espèce", this.wildBox_LostFocus);
+            this.slotBox = addNumberBox("Sprite set n°", 0, 11, this.slotBox_ValueChanged);
+            this.spriteIdBox = addHexBox("Sprite du set", this.spriteIdBox_LostFocus);
             // 
             // mapPanel
             // 
@@ -94,6 +114,11 @@ namespace JohtoMap
         internal System.Windows.Forms.ToolStripMenuItem fichierMenuItem;
         internal System.Windows.Forms.ToolStripMenuItem ouvrirMenuItem;
         internal System.Windows.Forms.ToolStripMenuItem enregistrerMenuItem;
+        internal System.Windows.Forms.ToolStripMenuItem scriptMenuItem, editeurMenuItem, ouvrirScriptMenuItem;
+        internal System.Windows.Forms.PictureBox palettePictureBox;
+        internal System.Windows.Forms.ListBox wildListBox;
+        internal HexTextBox levelBox, speciesBox, spriteIdBox;
+        internal System.Windows.Forms.NumericUpDown slotBox;
         internal System.Windows.Forms.TreeView treeView;
         internal System.Windows.Forms.FlowLayoutPanel sidePanel;
         internal System.Windows.Forms.CheckBox spriteSetsCheckBox;

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace JohtoMap
@@ -20,6 +23,11 @@ namespace JohtoMap
         internal TilesetLoader tilesetLoader;
         internal Map map;
         internal int group;
+        internal int number;
+        /// <summary>
+        /// The selected map's grass entries: morning, day and night, 7 each.
+        /// </summary>
+        internal List<WildPokemonLoader.Pokemon> wildPokemon = new List<WildPokemonLoader.Pokemon>();
         /// <summary>
         /// Set while the boxes are filled from a map, so that filling them edits nothing.
         /// </summary>
@@ -89,9 +97,12 @@ namespace JohtoMap
 
             map = node.AssignedMap;
             group = node.Parent.Index;
+            number = node.ItemIndex;
             tilesetLoader = new TilesetLoader(gb, map.tileset);
             fillBoxes();
+            fillWild();
             drawMap();
+            drawPalette();
         }
         private void spriteSetsCheckBox_CheckedChanged(object sender, EventArgs e)
         {
@@ -144,6 +155,7 @@ namespace JohtoMap
             personBox.Value = 0;
             personBox.Maximum = Math.Max(0, map.people.Length - 1);
             fillPerson();
+            spriteIdBox.Value = spriteLoader.spriteSets[group, (int)slotBox.Value];
             loading = false;
         }
         private void fillPerson()
@@ -169,6 +181,7 @@ namespace JohtoMap
             map.border = (byte)borderBox.Value;
             mapSaver.saveMapHeader(map);
             tilesetLoader = new TilesetLoader(gb, map.tileset);
+            drawPalette();
         }
         private void mapPictureBox_MouseClick(object sender, MouseEventArgs e)
         {
@@ -226,6 +239,130 @@ namespace JohtoMap
             p.palettetype = (byte)paletteBox.Value;
             mapSaver.saveEvents(map);
             drawMap();
+        }
+
+        /// <summary>
+        /// The tileset's 8 palettes as rows of 4 swatches of 25 pixels.
+        /// </summary>
+        private void drawPalette()
+        {
+            // Drawn into the same image: a new one would lay the scrolled side panel out again.
+            using (Graphics g = Graphics.FromImage(palettePictureBox.Image))
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    for (int j = 0; j < 4; j++)
+                    {
+                        using (SolidBrush brush = new SolidBrush(tilesetLoader.goldPalette[i, j]))
+                            g.FillRectangle(brush, j * 25, i * 25, 25, 25);
+                    }
+                }
+            }
+            palettePictureBox.Invalidate();
+        }
+        private void palettePictureBox_MouseClick(object sender, MouseEventArgs e)
+        {
+            if (tilesetLoader == null || e.X >= 100 || e.Y >= 200)
+                return;
+            using (ColorDialog dialog = new ColorDialog())
+            {
+                dialog.Color = tilesetLoader.goldPalette[e.Y / 25, e.X / 25];
+                if (dialog.ShowDialog() == DialogResult.OK)
+                    setPaletteColor(e.Y / 25, e.X / 25, dialog.Color);
+            }
+        }
+        internal void setPaletteColor(int palette, int index, Color c)
+        {
+            tilesetLoader.goldPalette[palette, index] = c;
+            mapSaver.saveTileset(tilesetLoader);
+            drawPalette();
+        }
+
+        /// <summary>
+        /// Lists the grass set whose bank and map are the selected map's group and number, both
+        /// counted from 1; a map with no set shows an empty list.
+        /// </summary>
+        private void fillWild()
+        {
+            wildPokemon.Clear();
+            foreach (WildPokemonLoader.PokemonSet s in wildPokemonLoader.grass1.Concat(wildPokemonLoader.grass2))
+            {
+                if (s.bank == group + 1 && s.map == number + 1)
+                {
+                    wildPokemon.AddRange(s.morningPokemon.Concat(s.dayPokemon).Concat(s.nightPokemon));
+                    break;
+                }
+            }
+            wildListBox.Items.Clear();
+            for (int i = 0; i < wildPokemon.Count; i++)
+                wildListBox.Items.Add(wildName(i));
+        }
+        private string wildName(int i)
+        {
+            string[] times = { "Matin", "Jour", "Nuit" };
+            return times[i / 7] + " " + (i % 7 + 1) + " : Nv " + wildPokemon[i].level.ToString("X2") + ", n° " + wildPokemon[i].id.ToString("X2");
+        }
+        private void wildListBox_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (wildListBox.SelectedIndex == -1)
+                return;
+            levelBox.Value = wildPokemon[wildListBox.SelectedIndex].level;
+            speciesBox.Value = wildPokemon[wildListBox.SelectedIndex].id;
+        }
+        private void wildBox_LostFocus(object sender, EventArgs e)
+        {
+            int i = wildListBox.SelectedIndex;
+            if (i == -1)
+                return;
+            wildPokemon[i].level = (byte)levelBox.Value;
+            wildPokemon[i].id = (byte)speciesBox.Value;
+            mapSaver.saveWildPokemon(wildPokemonLoader);
+            wildListBox.Items[i] = wildName(i);
+        }
+
+        private void slotBox_ValueChanged(object sender, EventArgs e)
+        {
+            if (map != null)
+                spriteIdBox.Value = spriteLoader.spriteSets[group, (int)slotBox.Value];
+        }
+        private void spriteIdBox_LostFocus(object sender, EventArgs e)
+        {
+            if (map == null)
+                return;
+            spriteLoader.spriteSets[group, (int)slotBox.Value] = (byte)spriteIdBox.Value;
+            spriteLoader.saveSpriteSets();
+            drawMap();
+        }
+
+        /// <summary>
+        /// Picks the script editor and keeps it in the settings for the next starts.
+        /// </summary>
+        private bool chooseScriptEditor()
+        {
+            using (OpenFileDialog dialog = new OpenFileDialog())
+            {
+                dialog.Title = "Éditeur de scripts";
+                if (dialog.ShowDialog() != DialogResult.OK)
+                    return false;
+                Properties.Settings.Default.ScriptEditor = dialog.FileName;
+                Properties.Settings.Default.Save();
+                return true;
+            }
+        }
+        private void editeurMenuItem_Click(object sender, EventArgs e)
+        {
+            chooseScriptEditor();
+        }
+        /// <summary>
+        /// Starts the script editor with the ROM's path and the selected map's script offset in hex.
+        /// </summary>
+        private void ouvrirScriptMenuItem_Click(object sender, EventArgs e)
+        {
+            if (map == null || (Properties.Settings.Default.ScriptEditor == "" && !chooseScriptEditor()))
+                return;
+            ProcessStartInfo info = new ProcessStartInfo(Properties.Settings.Default.ScriptEditor, "\"" + romPath + "\" " + map.scriptLocation.ToString("X"));
+            info.UseShellExecute = false;
+            Process.Start(info);
         }
 
         /// <summary>
