@@ -16,18 +16,17 @@ namespace JohtoMap
     {
         internal GBHL.GBFile gb;
         internal string romPath;
-        internal MapSaver mapSaver;
-        internal SpriteLoader spriteLoader;
-        internal MapLoader mapLoader;
-        internal WildPokemonLoader wildPokemonLoader;
-        internal TilesetLoader tilesetLoader;
+        private MapSaver mapSaver;
+        private SpriteLoader spriteLoader;
+        private WildPokemonLoader wildPokemonLoader;
+        private TilesetLoader tilesetLoader;
         internal Map map;
-        internal int group;
-        internal int number;
+        private int group;
+        private int number;
         /// <summary>
         /// The selected map's grass entries: morning, day and night, 7 each.
         /// </summary>
-        internal List<WildPokemonLoader.Pokemon> wildPokemon = new List<WildPokemonLoader.Pokemon>();
+        private List<WildPokemonLoader.Pokemon> wildPokemon = new List<WildPokemonLoader.Pokemon>();
         /// <summary>
         /// Set while the boxes are filled from a map, so that filling them edits nothing.
         /// </summary>
@@ -54,7 +53,7 @@ namespace JohtoMap
             mapSaver = new MapSaver(gb);
             spriteLoader = new SpriteLoader();
             spriteLoader.loadOnce(gb);
-            mapLoader = new MapLoader(gb);
+            MapLoader mapLoader = new MapLoader(gb);
             mapLoader.loadMaps();
             wildPokemonLoader = new WildPokemonLoader(gb);
 
@@ -262,7 +261,7 @@ namespace JohtoMap
         }
         private void palettePictureBox_MouseClick(object sender, MouseEventArgs e)
         {
-            if (tilesetLoader == null || e.X >= 100 || e.Y >= 200)
+            if (map == null || e.X >= 100 || e.Y >= 200)
                 return;
             using (ColorDialog dialog = new ColorDialog())
             {
@@ -312,7 +311,7 @@ namespace JohtoMap
         private void wildBox_LostFocus(object sender, EventArgs e)
         {
             int i = wildListBox.SelectedIndex;
-            if (i == -1)
+            if (map == null || i == -1)
                 return;
             wildPokemon[i].level = (byte)levelBox.Value;
             wildPokemon[i].id = (byte)speciesBox.Value;
@@ -358,7 +357,7 @@ namespace JohtoMap
         /// </summary>
         private void ouvrirScriptMenuItem_Click(object sender, EventArgs e)
         {
-            if (map == null || (Properties.Settings.Default.ScriptEditor == "" && !chooseScriptEditor()))
+            if (map == null || (string.IsNullOrEmpty(Properties.Settings.Default.ScriptEditor) && !chooseScriptEditor()))
                 return;
             ProcessStartInfo info = new ProcessStartInfo(Properties.Settings.Default.ScriptEditor, "\"" + romPath + "\" " + map.scriptLocation.ToString("X"));
             info.UseShellExecute = false;
@@ -369,7 +368,7 @@ namespace JohtoMap
         /// A 32-pixel cell per block with its number in hex, then each person at
         /// ((x - 4) * 16, (y - 4) * 16).
         /// </summary>
-        internal void drawMap()
+        private void drawMap()
         {
             if (map == null)
                 return;
@@ -387,7 +386,10 @@ namespace JohtoMap
                     }
                 }
                 foreach (MapLoader.Person p in map.people)
-                    g.DrawImage(spriteLoader.getSprite(p.picture, group, p.palettetype, spriteSetsCheckBox.Checked, p.movement1), (p.x - 4) * 16, (p.y - 4) * 16);
+                {
+                    using (Bitmap sprite = spriteLoader.getSprite(p.picture, group, p.palettetype, spriteSetsCheckBox.Checked, p.movement1))
+                        g.DrawImage(sprite, (p.x - 4) * 16, (p.y - 4) * 16);
+                }
             }
             if (mapPictureBox.Image != null)
                 mapPictureBox.Image.Dispose();
