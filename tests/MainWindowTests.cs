@@ -49,7 +49,7 @@ namespace JohtoMap.Tests
             Assert.Equal(Color.FromArgb(24, 224, 40).ToArgb(), big.GetPixel(31, 0).ToArgb());
             Assert.Equal(Color.FromArgb(8, 240, 40).ToArgb(), big.GetPixel(0, 31).ToArgb());
 
-            // Picture 13 is in no set: sprite 0 (colour 1) is drawn, unless sets are off.
+            // Picture 13 is in no set of group 1: sprite 0 (colour 1) is drawn instead.
             Assert.Equal(Color.FromArgb(8, 240, 40).ToArgb(), loader.getSprite(13, 0, 0, true, 0).GetPixel(0, 0).ToArgb());
         }
 
