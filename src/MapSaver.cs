@@ -113,6 +113,8 @@ namespace JohtoMap
 			for (int j = 0; j < 4; j++)
 				gb.WriteBytes(Form1.getColorValues(t.goldPalette[i, j].R / 8, t.goldPalette[i, j].G / 8, t.goldPalette[i, j].B / 8));
 		}
+		gb.BufferLocation = t.collisionLocation;
+		gb.WriteBytes(t.collisionData);
 		if (t.waterPaletteLocation == -1)
 			return;
 
@@ -129,9 +131,6 @@ namespace JohtoMap
 			for (int j = 0; j < 4; j++)
 				gb.WriteBytes(Form1.getColorValues(t.goldPalette[i, j].R / 8, t.goldPalette[i, j].G / 8, t.goldPalette[i, j].B / 8));
 		}
-
-		gb.BufferLocation = t.collisionLocation;
-		gb.WriteBytes(t.collisionData);
 	}
         /// <summary>
         /// Counts the set bits among the direction flags saveMapHeader uses (8 up, 4 down, 2 left,
@@ -561,9 +560,9 @@ namespace JohtoMap
                             return _3;
                         if (index == 1)
                             return _4;
-                        if (index == 3)
+                        if (index == 2)
                             return _2;
-                        if (index == 4)
+                        if (index == 3)
                             return _1;
                     } break;
             }

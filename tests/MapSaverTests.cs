@@ -4,7 +4,8 @@ namespace JohtoMap.Tests
 {
     /// <summary>
     /// The moves take a free run that holds all that is then written: a shorter zero run at
-    /// 0x96000 comes first, and the bytes after it stay as they were.
+    /// 0x96000 comes first, and the bytes after it stay as they were. A tileset without a water
+    /// palette still gets its collision written.
     /// </summary>
     public class MapSaverTests
     {
@@ -48,6 +49,19 @@ namespace JohtoMap.Tests
 
             Assert.Equal(TestRom.Free, m.eventLocation);
             Assert.Equal(new byte[] { 0xFF, 0xFF }, new[] { rom[ShortRun + 35], rom[ShortRun + 36] });
+        }
+
+        [Fact]
+        public void TilesetWithoutWaterPaletteKeepsItsCollisionEdit()
+        {
+            byte[] rom = TestRom.Build();
+            GBHL.GBFile gb = new GBHL.GBFile(rom);
+            TilesetLoader t = new TilesetLoader(gb, 5);
+            t.collisionData[0] = 0x12;
+
+            new MapSaver(gb).saveTileset(t);
+
+            Assert.Equal(0x12, rom[t.collisionLocation]);
         }
     }
 }
