@@ -4,7 +4,8 @@ using Xunit;
 namespace JohtoMap.Tests
 {
     /// <summary>
-    /// Jobs 3 to 7 through the side panel, each read back where the game reads it.
+    /// Header, blocks, size, connections and events through the side panel, each read back where
+    /// the game reads it.
     /// </summary>
     public class MapEditingTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 namespace JohtoMap.Tests
 {
     /// <summary>
-    /// Jobs 8, 9, 10 and 13 through the main window.
+    /// Tileset palettes, wild Pokémon, sprite sets and the script editor through the main window.
     /// </summary>
     public class TilesetWildScriptTests
     {
