@@ -101,8 +101,7 @@ namespace JohtoMap
 		{
                         // Two 4-bit indices share a byte, with the even entry in the low nibble.
                         // Indices 5 and 2 give 0x25, and 128 bytes hold 256 entries.
-                        byte temp = (byte)(paletteIndex[(i * 2)] + (paletteIndex[(i * 2) + 1] << 4));
-			gb.WriteByte(temp);
+                        gb.WriteByte((byte)(paletteIndex[i * 2] + (paletteIndex[(i * 2) + 1] << 4)));
 		}
 
 		gb.BufferLocation = t.paletteLocation;
@@ -179,59 +178,51 @@ namespace JohtoMap
         public void saveWildPokemon(WildPokemonLoader w)
         {
             gb.BufferLocation = 0x2C7D4;
-            foreach (WildPokemonLoader.PokemonSet p in w.grass1)
+            foreach (WildPokemonLoader.PokemonSet s in w.grass1)
             {
-                WildPokemonLoader.PokemonSet s = p;
                 gb.WriteByte(s.bank);
                 gb.WriteByte(s.map);
                 gb.WriteByte(s.morningFreq);
                 gb.WriteByte(s.dayFreq);
                 gb.WriteByte(s.nightFreq);
 
-                foreach (WildPokemonLoader.Pokemon q in s.morningPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.morningPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
-                foreach (WildPokemonLoader.Pokemon q in s.dayPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.dayPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
-                foreach (WildPokemonLoader.Pokemon q in s.nightPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.nightPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
             }
             gb.BufferLocation = 0x2AC2F;
-            foreach (WildPokemonLoader.PokemonSet p in w.grass2)
+            foreach (WildPokemonLoader.PokemonSet s in w.grass2)
             {
-                WildPokemonLoader.PokemonSet s = p;
                 gb.WriteByte(s.bank);
                 gb.WriteByte(s.map);
                 gb.WriteByte(s.morningFreq);
                 gb.WriteByte(s.dayFreq);
                 gb.WriteByte(s.nightFreq);
 
-                foreach (WildPokemonLoader.Pokemon q in s.morningPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.morningPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
-                foreach (WildPokemonLoader.Pokemon q in s.dayPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.dayPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
-                foreach (WildPokemonLoader.Pokemon q in s.nightPokemon)
+                foreach (WildPokemonLoader.Pokemon poke in s.nightPokemon)
                 {
-                    WildPokemonLoader.Pokemon poke = q;
                     gb.WriteByte(poke.level);
                     gb.WriteByte(poke.id);
                 }
@@ -389,9 +380,7 @@ namespace JohtoMap
 		gb.WriteByte(m.width);
 		// The tile data's bank, followed by its 2-byte pointer.
 		gb.WriteByte((byte)(m.tileDataLocation / 0x4000));
-		byte[] temp = gb.Get2BytePointer(m.tileDataLocation);
-		gb.WriteByte(temp[0]);
-		gb.WriteByte(temp[1]);
+		gb.WriteBytes(gb.Get2BytePointer(m.tileDataLocation));
 		gb.WriteByte(m.etBank);
 		gb.WriteBytes(gb.Get2BytePointer(m.scriptLocation));
 		gb.WriteBytes(gb.Get2BytePointer(m.eventLocation));
@@ -452,118 +441,118 @@ namespace JohtoMap
 	}
 
         /// <summary>
-        /// Direction patterns are _3 up, _4 down, _2 left and _1 right. Only _1 depends on the map
-        /// (byte 2 = width - 3). For example, type 11 gives _3, _2 and _1 for index 0, 1 and 2.
+        /// Direction patterns for up, down, left and right. Only right depends on the map (byte 2 =
+        /// width - 3). For example, type 11 gives up, left and right for index 0, 1 and 2.
         /// Unlisted combinations return null.
         /// </summary>
         private byte[] getCDMBytes(int type, int index, Map m)
         {
-            byte[] _1, _2, _3, _4;
+            byte[] right, left, up, down;
 
-            _1 = new byte[] { 0x65, 0xC7, 0x00, 0xC7 };
-            _1[2] = (byte)(m.width - 3);
-            _2 = new byte[] { 0x03, 0xC7, 0x00, 0xC9 };
-            _3 = new byte[] { 0x08, 0xC7, 0x21, 0xC8 };
-            _4 = new byte[] { 0x2A, 0xC9, 0x11, 0xC7 };
+            right = new byte[] { 0x65, 0xC7, 0x00, 0xC7 };
+            right[2] = (byte)(m.width - 3);
+            left = new byte[] { 0x03, 0xC7, 0x00, 0xC9 };
+            up = new byte[] { 0x08, 0xC7, 0x21, 0xC8 };
+            down = new byte[] { 0x2A, 0xC9, 0x11, 0xC7 };
 
             switch (type)
             {
                 case 1:
-                    return _1;
+                    return right;
                 case 2:
-                    return _2;
+                    return left;
                 case 3:
                     {
                         if (index == 0)
-                            return _2;
+                            return left;
                         if (index == 1)
-                            return _1;
+                            return right;
                     } break;
                 case 4:
-                    return _4;
+                    return down;
                 case 5:
                     {
                         if (index == 0)
-                            return _4;
+                            return down;
                         if (index == 1)
-                            return _1;
+                            return right;
                     } break;
                 case 6:
                     {
                         if (index == 0)
-                            return _4;
+                            return down;
                         if (index == 1)
-                            return _2;
+                            return left;
                     } break;
                 case 7:
                     {
                         if (index == 0)
-                            return _4;
+                            return down;
                         if (index == 1)
-                            return _2;
+                            return left;
                         if (index == 2)
-                            return _1;
+                            return right;
                     } break;
                 case 8:
-                    return _3;
+                    return up;
                 case 9:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _1;
+                            return right;
                     } break;
                 case 10:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _2;
+                            return left;
                     } break;
                 case 11:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _2;
+                            return left;
                         if (index == 2)
-                            return _1;
+                            return right;
                     } break;
                 case 12:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _4;
+                            return down;
                     } break;
                 case 13:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _4;
+                            return down;
                         if (index == 2)
-                            return _1;
+                            return right;
                     } break;
                 case 14:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _4;
+                            return down;
                         if (index == 2)
-                            return _2;
+                            return left;
                     } break;
                 case 15:
                     {
                         if (index == 0)
-                            return _3;
+                            return up;
                         if (index == 1)
-                            return _4;
+                            return down;
                         if (index == 2)
-                            return _2;
+                            return left;
                         if (index == 3)
-                            return _1;
+                            return right;
                     } break;
             }
             return null;
