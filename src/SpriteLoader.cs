@@ -71,7 +71,6 @@ namespace JohtoMap
         {
             // Ids 245, 244 and 243 are remapped to other entries. 245 - 0xC1 = 52, 243 - 0xA2 =
             // 81, and 244 becomes 3.
-            byte spm = (byte)sprite;
             if (sprite == 245) // Cut Tree sprite
             {
                 sprite -= 0xC1;
@@ -95,8 +94,8 @@ namespace JohtoMap
                 gb.BufferLocation = 0x147AE + (sprite * 6);
                 ushort loadGFXFrom = gb.ReadWord();
                 byte frames = (byte)(gb.ReadByte() >> 0x4);
-                byte tiles = (byte)gb.ReadByte();
-                byte bank = (byte)gb.ReadByte();
+                byte tiles = gb.ReadByte();
+                byte bank = gb.ReadByte();
                 byte pal = gb.ReadByte();
                 // A zero palette byte leaves realPal untouched. getSprite uses realPal only when
                 // its caller passed palette 0.
@@ -117,7 +116,7 @@ namespace JohtoMap
             else if(sprite + 1 >= 0x80 && sprite + 1 <= 0xA2)
             {
                 // Item Ball sprites
-                sprite -= (0x7F);
+                sprite -= 0x7F;
                 // Ids 0x7F..0xA1 go through three tables. Here sprite is 0..0x22, its byte minus 1
                 // indexes 0x1417F, and that result selects a 2-byte pointer at 0x14422.
                 gb.BufferLocation = 0x147A9 + sprite;
@@ -130,15 +129,13 @@ namespace JohtoMap
                 gb.BufferLocation = 0x14422 + (offset * 2);
                 // C# evaluates operands left to right, so the first byte read is the low byte of
                 // the address. 0xE0000 is the start of bank 0x38.
-                addr = 0xE0000 + (gb.ReadByte()) + (gb.ReadByte() - 0x40) * 0x100;
+                addr = 0xE0000 + gb.ReadByte() + (gb.ReadByte() - 0x40) * 0x100;
 
                 currentSpriteData = new byte[8, 8, 8];
                 gb.ReadTiles(8, 1, addr, ref currentSpriteData);
             }
             // Any other id leaves currentSpriteData from the previous call, so the previously
             // loaded tiles are drawn.
-            return;
-            
         }
         /// <summary>
         /// sprite is one-based and is passed to loadSprite minus 1. Outside the chosen sprite set,
