@@ -9,7 +9,7 @@ namespace JohtoMap
     public class CustomTreeNode : TreeNode
     {
         private int itemIndex = 0;
-        private Map m;
+        private Map assignedMap;
 
         public CustomTreeNode()
         {
@@ -23,11 +23,11 @@ namespace JohtoMap
         {
             get
             {
-                return m;
+                return assignedMap;
             }
             set
             {
-                m = value;
+                assignedMap = value;
             }
         }
         public int ItemIndex

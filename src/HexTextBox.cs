@@ -41,11 +41,11 @@ namespace JohtoMap
         {
             get
             {
-                return bl;
+                return bitLength;
             }
             set
             {
-                bl = value;
+                bitLength = value;
                 FormatText();
             }
         }
@@ -77,7 +77,7 @@ namespace JohtoMap
         }
 
         private IContainer components = null;
-        private BitLengths bl = BitLengths.Short;
+        private BitLengths bitLength = BitLengths.Short;
         private int value = 0;
 
         public HexTextBox()
@@ -101,9 +101,9 @@ namespace JohtoMap
         {
             value = 0;
             int requirement = 2;
-            if (bl == BitLengths.Short)
+            if (bitLength == BitLengths.Short)
                 requirement = 4;
-            else if (bl == BitLengths.Integer)
+            else if (bitLength == BitLengths.Integer)
                 requirement = 8;
 
             // Pads with leading zeros, so "A" becomes "000A" for Short. Longer text keeps its
@@ -112,13 +112,13 @@ namespace JohtoMap
                 base.Text = "0" + Text;
 
             string newText = "";
-            int i2 = 1;
+            int fromEnd = 1;
             if (Text.Length > requirement)
             {
                 while (newText.Length < requirement)
                 {
-                    newText = Text[Text.Length - i2] + newText;
-                    i2++;
+                    newText = Text[Text.Length - fromEnd] + newText;
+                    fromEnd++;
                 }
                 base.Text = newText;
             }
